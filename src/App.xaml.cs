@@ -128,7 +128,7 @@ namespace Zenletia.AssessmentWizard
             // its file's ProductVersion.
             return new LogConfigurationDto
             {
-                OutputFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ExampleVendor", "AssessmentWizard", "AssessmentWizard.log"),
+                OutputFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mobilize.Net", "AssessmentWizard", "AssessmentWizard.log"),
                 AppName = Assembly.GetExecutingAssembly().GetName().Name,
                 AppVersion = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).ProductVersion.ToString()
             };

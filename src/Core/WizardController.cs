@@ -60,11 +60,11 @@ namespace Zenletia.AssessmentWizard.Core
         }
         public void Handle(NavigateToSelectDirectory message)
         {
-            NavigateToPage("Views/SelectDirectoryView.xaml");
+            NavigateToPage("Views/NewAssessmentView.xaml");
         }
         public void Handle(NavigateToNoRequirements message)
         {
-            NavigateToPage("Views/NoRequirementsView.xaml");
+            NavigateToPage("Views/NoRequirements.xaml");
         }
         public void Handle(NavigateToProgress message)
         {

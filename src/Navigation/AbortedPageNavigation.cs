@@ -3,7 +3,6 @@
  * cancelled. In that case the page, flags and views are left unchanged.
  */
 using Zenletia.AssessmentWizard.Core;
-using Zenletia.AssessmentWizard.Explorer;
 using Zenletia.AssessmentWizard.Navigation.Events;
 using Zenletia.AssessmentWizard.Navigation.Interfaces;
 using Zenletia.AssessmentWizard.ViewModels;

@@ -8,7 +8,6 @@
 using Zenletia.AssessmentWizard.Core;
 using Zenletia.AssessmentWizard.Navigation.Interfaces;
 using Zenletia.AssessmentWizard.ViewModels;
-using Zenletia.AssessmentWizard.Explorer;
 using System.Collections.Generic;
 using TimePunch.Metro.Wpf.EventAggregation;
 

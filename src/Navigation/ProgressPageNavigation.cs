@@ -7,7 +7,6 @@
  * locator exposes.
  */
 using Zenletia.AssessmentWizard.Core;
-using Zenletia.AssessmentWizard.Explorer;
 using Zenletia.AssessmentWizard.Navigation.Events;
 using Zenletia.AssessmentWizard.Navigation.Interfaces;
 using Zenletia.AssessmentWizard.ViewModels;

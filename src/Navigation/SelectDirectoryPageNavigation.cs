@@ -4,7 +4,6 @@
  * for the navigation service to store.
  */
 using Zenletia.AssessmentWizard.Core;
-using Zenletia.AssessmentWizard.Explorer;
 using Zenletia.AssessmentWizard.Navigation.Events;
 using Zenletia.AssessmentWizard.Navigation.Interfaces;
 using Zenletia.AssessmentWizard.ViewModels;

@@ -3,7 +3,6 @@
  * navigation message for the views.
  */
 using Zenletia.AssessmentWizard.Core;
-using Zenletia.AssessmentWizard.Explorer;
 using Zenletia.AssessmentWizard.Navigation.Events;
 using Zenletia.AssessmentWizard.Navigation.Interfaces;
 using Zenletia.AssessmentWizard.ViewModels;

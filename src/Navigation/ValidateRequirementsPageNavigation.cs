@@ -6,7 +6,6 @@
  * service stores as its current page.
  */
 using Zenletia.AssessmentWizard.Core;
-using Zenletia.AssessmentWizard.Explorer;
 using Zenletia.AssessmentWizard.Navigation.Events;
 using Zenletia.AssessmentWizard.Navigation.Interfaces;
 using Zenletia.AssessmentWizard.ViewModels;

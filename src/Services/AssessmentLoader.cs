@@ -8,7 +8,6 @@
  * found.
  */
 using Zenletia.AssessmentWizard.DTO;
-using Zenletia.AssessmentWizard.Enums;
 using Zenletia.AssessmentWizard.Models;
 using Zenletia.AssessmentWizard.Services.Interfaces;
 using Zenletia.AssessmentWizard.Utilities;

@@ -6,7 +6,6 @@
  */
 using Zenletia.AssessmentWizard.Core;
 using Zenletia.AssessmentWizard.Utilities.Interfaces;
-using Mobilize.Assessment.TechnologyDetector.Utils;
 using System.Diagnostics;
 using System;
 using System.IO;

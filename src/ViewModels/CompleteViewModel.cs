@@ -21,7 +21,6 @@ using System.Windows.Controls;
 using TimePunch.Metro.Wpf.ViewModel;
 using System.Windows.Input;
 using System.Management;
-using TimePunch.Utilities;
 using Zenletia.AssessmentWizard.Utilities;
 using Zenletia.AssessmentWizard.Core;
 using Zenletia.AssessmentWizard.Navigation.Events;
@@ -218,7 +217,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
             {
                 Process.Start(logPath);
             }
-            Process.Start(Miberia.Common.Notifier.NotifierMessageService.InstanceNotifier.OutputFile);
+            Process.Start(Mobilize.Common.Notifier.NotifierMessageService.InstanceNotifier.OutputFile);
         }
 
         #endregion
@@ -617,7 +616,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
         /// </summary>
         private void ExecuteBrowseCommand(object sender, ExecutedRoutedEventArgs eventArgs)
         {
-            assessmentBuilder.AssessmentUploaderService.CopyFolder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Miberia.Net", "AssessmentWizard"), Path.Combine(GetOutputPath(), "AWLogs"));
+            assessmentBuilder.AssessmentUploaderService.CopyFolder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mobilize.Net", "AssessmentWizard"), Path.Combine(GetOutputPath(), "AWLogs"));
             // Both an internet connection and stored studio details are required for the upload
             // route. Otherwise the results are zipped and opened locally.
             if (SettingHelper.HasInternetConnection() && SettingHelper.HasStudioInfo())

@@ -100,7 +100,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
         }
 
         /// <summary>
-        /// Names of analyzers that have a dependency in NotLoaded status. This is a deferred query
+        /// Names of analyzers that have a dependency in UnableToExecute status. This is a deferred query
         /// over the last loaded list, so it is re-evaluated each time it is enumerated.
         /// </summary>
         IEnumerable<string> analyzersUnableToLoad;
@@ -400,9 +400,9 @@ namespace Zenletia.AssessmentWizard.ViewModels
 
         private void CanExecuteCheckDependenciesCommand(object sender, CanExecuteRoutedEventArgs eventArgs)
         {
-            // A re-check is offered only while at least one scanner has MissingDependencies
+            // A re-check is offered only while at least one scanner has Missing
             // status.
-            eventArgs.CanExecute = assessmentBuilder.AssessmentLoader.Scanners.Any(s => s.Status == ScannerStatus.MissingDependencies);
+            eventArgs.CanExecute = assessmentBuilder.AssessmentLoader.Scanners.Any(s => s.Status == ScannerStatus.Missing);
         }
 
         private void ExecuteCheckDependenciesCommand(object sender, ExecutedRoutedEventArgs arg2)
@@ -437,14 +437,14 @@ namespace Zenletia.AssessmentWizard.ViewModels
 
             // Statuses are stored as strings, so each one is compared with the text that
             // DependencyStatusManager maps to a DependencyStatus value.
-            IEnumerable<AnalysisDependency> linkedAnalysisDependencies = analyzersDependencies.Where(d=> d.Status != dependencyStatusManager.DependencyStatusString[DependencyStatus.Ok]);
-            analyzersUnableToLoad = linkedAnalysisDependencies.Where(d => d.Status == dependencyStatusManager.DependencyStatusString[DependencyStatus.NotLoaded]).Select(d => d.Analyzer);
+            IEnumerable<AnalysisDependency> linkedAnalysisDependencies = analyzersDependencies.Where(d=> d.Status != dependencyStatusManager.DependencyStatusString[DependencyStatus.Ready]);
+            analyzersUnableToLoad = linkedAnalysisDependencies.Where(d => d.Status == dependencyStatusManager.DependencyStatusString[DependencyStatus.UnableToExecute]).Select(d => d.Analyzer);
 
 
-            // For an analyzer that could not load, only its NotLoaded rows are kept. For example,
-            // rows (X, NotLoaded), (X, other non-Ok) and (Y, non-Ok) give (X, NotLoaded) and (Y,
-            // non-Ok). The ObservableCollection constructor enumerates the query at once.
-            AnalyzerDependencies = new ObservableCollection<AnalysisDependency>(linkedAnalysisDependencies.Where(d => !analyzersUnableToLoad.Contains(d.Analyzer) || d.Status == dependencyStatusManager.DependencyStatusString[DependencyStatus.NotLoaded]));
+            // For an analyzer that could not load, only its UnableToExecute rows are kept. For example,
+            // rows (X, UnableToExecute), (X, other non-Ready) and (Y, non-Ready) give (X,
+            // UnableToExecute) and (Y, non-Ready). The ObservableCollection constructor enumerates the query at once.
+            AnalyzerDependencies = new ObservableCollection<AnalysisDependency>(linkedAnalysisDependencies.Where(d => !analyzersUnableToLoad.Contains(d.Analyzer) || d.Status == dependencyStatusManager.DependencyStatusString[DependencyStatus.UnableToExecute]));
             ScannersToBeExecuted = new ObservableCollection<ScannerStatusDTO>(assessmentBuilder.AssessmentLoader.GetScannerStatus().Where(s => s.Name != "Others"));
         }
 
@@ -466,16 +466,16 @@ namespace Zenletia.AssessmentWizard.ViewModels
         /// </summary>
         private void ProcessWinFormsBuildProjectWarning(List<AnalysisDependency> analyzersDependencies)
         {
-            // Only the first C# BuiltProject row whose status is not Ok is handled. If there is
+            // Only the first C# BuiltProject row whose status is not Ready is handled. If there is
             // none, WithWarnings keeps its previous value.
-            AnalysisDependency buildProjectWarning = analyzersDependencies.FirstOrDefault(a => a.Analyzer.Equals("CSharp") && a.DependencyName.Equals("BuiltProject") && a.Status != dependencyStatusManager.DependencyStatusString[DependencyStatus.Ok]);
+            AnalysisDependency buildProjectWarning = analyzersDependencies.FirstOrDefault(a => a.Analyzer.Equals("CSharp") && a.DependencyName.Equals("BuiltProject") && a.Status != dependencyStatusManager.DependencyStatusString[DependencyStatus.Ready]);
             if (buildProjectWarning != null)
             {
                 // Removing the row changes the caller's list, so the failed build never appears in
                 // AnalyzerDependencies and does not count against CheckDependencies.
                 analyzersDependencies.Remove(buildProjectWarning);
                 WithWarnings = true;
-                // True only when the list is empty after the removal, even of rows with Ok status.
+                // True only when the list is empty after the removal, even of rows with Ready status.
                 // For example, a list holding just the failed build shows the warning in the
                 // progress view, while any remaining row shows it in the dependencies view
                 // instead.

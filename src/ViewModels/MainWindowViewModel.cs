@@ -26,7 +26,6 @@ using Mobilize.Common.Notifier;
 using System.Diagnostics;
 using Zenletia.AssessmentWizard.Utilities.Interfaces;
 using Zenletia.AssessmentWizard.Core;
-using TimePunch.Metro.Wpf.StatusBar;
 
 namespace Zenletia.AssessmentWizard.ViewModels
 {

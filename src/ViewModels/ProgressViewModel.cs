@@ -281,18 +281,19 @@ namespace Zenletia.AssessmentWizard.ViewModels
             IsAnalyzingWithoutDetails = IsAnalyzing && !isShowingDetails;
         }
         /// <summary>
-        /// Crashed leads to the aborted page. Finalized builds the result items from the management
-        /// service, stores the detected source technologies on CompleteViewModel and then moves to
-        /// Completed. Any other state is ignored.
+        /// Error, which the management service publishes when a scanner throws, leads to the aborted
+        /// page. Completed, published once every scanner has ended, builds the result items from
+        /// the management service, stores the detected source technologies on CompleteViewModel and
+        /// then moves to Completed. Any other state is ignored.
         /// </summary>
         private void ExecutionState(ProgressState state)
         {
-            if (state.Equals(ProgressState.Crashed))
+            if (state.Equals(ProgressState.Error))
             {
                 ManageCrashedError();
             }
 
-            if (state.Equals(ProgressState.Finalized))
+            if (state.Equals(ProgressState.Completed))
             {
                 
                 ViewModelLocator.CompleteViewModel.SourceTechnologiesDetected = assessmentBuilder.AssessmentResultManagement.SetupResultsItems(assessmentBuilder.AssessmentManagementService);

@@ -9,7 +9,6 @@
  */
 using Zenletia.AssessmentWizard.Core;
 using Zenletia.AssessmentWizard.Properties;
-using Zenletia.AssessmentWizard.Services.Event;
 using Zenletia.AssessmentWizard.Services.Interfaces;
 using Zenletia.AssessmentWizard.Utilities;
 using Zenletia.AssessmentWizard.Utilities.Interfaces;

@@ -9,7 +9,6 @@ using Zenletia.AssessmentWizard.DTO;
 using Zenletia.AssessmentWizard.Models;
 using Mobilize.Assessment.ExecutionManager;
 using Mobilize.Assessment.ExecutionManager.Interfaces;
-using Mobilize.Assessment.ExecutionManager.Logging;
 using Mobilize.Assessment.TechnologyDetector;
 using Mobilize.Assessment.TechnologyDetector.DTOs;
 using Mobilize.Common.Assessment;

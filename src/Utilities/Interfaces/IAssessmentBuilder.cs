@@ -4,7 +4,6 @@
  * logging, studio and loader services.
  */
 using Zenletia.AssessmentWizard.Services.Interfaces;
-using Mobilize.Assessment.ExecutionManager.Logging;
 using Mobilize.Common.Notifier;
 using Zenletia.OnlineUX.APIWrapper;
 
