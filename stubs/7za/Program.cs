@@ -62,7 +62,10 @@ namespace SevenZipStandIn
 
         private static void Replace(ZipArchive zip, string file, string entryName)
         {
-            zip.Entries.Where(e => e.FullName == entryName).ToList().ForEach(e => e.Delete());
+            if (zip.Mode == ZipArchiveMode.Update)
+            {
+                zip.Entries.Where(e => e.FullName == entryName).ToList().ForEach(e => e.Delete());
+            }
             zip.CreateEntryFromFile(file, entryName);
         }
 

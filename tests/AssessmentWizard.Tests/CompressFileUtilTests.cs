@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using Xunit;
+using Zenletia.AssessmentWizard.Utilities;
+
+namespace Zenletia.AssessmentWizard.Tests
+{
+    public class CompressFileUtilTests
+    {
+        private readonly CompressFileUtil compressFileUtil = new CompressFileUtil();
+
+        [Fact]
+        public void ZipsAFoldersContentAndExtractsItAgain()
+        {
+            string source = TestFolders.Create();
+            TestFolders.WriteFile(source, "Summary.html", "summary");
+            TestFolders.WriteFile(source, Path.Combine("CSharp", "report.txt"), "report");
+            string zip = Path.Combine(TestFolders.Create(), "ZippedReport", "Assessment-App.zip");
+            string target = TestFolders.Create();
+
+            compressFileUtil.Compress(Path.Combine(source, "*"), zip, "App");
+            compressFileUtil.Descompress(zip, target);
+
+            Assert.Equal("summary", File.ReadAllText(Path.Combine(target, "Summary.html")));
+            Assert.Equal("report", File.ReadAllText(Path.Combine(target, "CSharp", "report.txt")));
+        }
+
+        [Fact]
+        public void GetZipFileTakesTheNewestFileAndIsEmptyWithoutOne()
+        {
+            string folder = TestFolders.Create();
+            Assert.Equal(string.Empty, compressFileUtil.GetZipFile(folder));
+            Assert.Equal(string.Empty, compressFileUtil.GetZipFile(Path.Combine(folder, "missing")));
+
+            string older = TestFolders.WriteFile(folder, "older.zip");
+            string newer = TestFolders.WriteFile(folder, "newer.zip");
+            File.SetCreationTime(older, DateTime.Now.AddDays(-1));
+            File.SetCreationTime(newer, DateTime.Now.AddDays(1));
+
+            Assert.Equal(newer, compressFileUtil.GetZipFile(folder));
+        }
+    }
+}
