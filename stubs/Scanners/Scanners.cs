@@ -128,7 +128,11 @@ namespace Mobilize.Assessment.ExecutionManager.Factory
 
         public AssessmentCoreManager(string modulePath, Dictionary<string, IEnumerable<string>> filesInventory)
         {
-            var descriptor = XElement.Load(Path.Combine(modulePath, "scanner.xml"));
+            XElement descriptor;
+            using (var stream = File.OpenRead(Path.Combine(modulePath, "scanner.xml")))
+            {
+                descriptor = XElement.Load(stream);
+            }
             this.filesInventory = filesInventory;
             ProductName = (string)descriptor.Attribute("Product");
             FriendlyProductName = (string)descriptor.Attribute("FriendlyName");
