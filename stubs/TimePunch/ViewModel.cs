@@ -12,7 +12,6 @@ using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Microsoft.Practices.Prism.Commands;
 using TimePunch.Metro.Wpf.Controller;
 using TimePunch.Metro.Wpf.EventAggregation;
 
@@ -21,7 +20,7 @@ namespace TimePunch.Metro.Wpf.ViewModel
     public abstract class ViewModelBase : INotifyPropertyChanged
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        private readonly Dictionary<string, List<ICommand>> notifications = new Dictionary<string, List<ICommand>>();
+        private readonly HashSet<string> notifications = new HashSet<string>();
         private readonly IEventAggregator eventAggregator;
 
         protected ViewModelBase() : this(null)
@@ -103,35 +102,27 @@ namespace TimePunch.Metro.Wpf.ViewModel
             AddPropertyChangedNotification(NameOf(property), command);
         }
 
+        /// <param name="command">
+        /// The command whose enabled state depends on the property. Every command, routed or a
+        /// DelegateCommand, listens to WPF's requery, so all of them are asked again.
+        /// </param>
         protected void AddPropertyChangedNotification(string propertyName, ICommand command = null)
         {
             lock (notifications)
             {
-                List<ICommand> commands;
-                if (!notifications.TryGetValue(propertyName, out commands))
-                {
-                    commands = new List<ICommand>();
-                    notifications.Add(propertyName, commands);
-                }
-                if (command != null)
-                {
-                    commands.Add(command);
-                }
+                notifications.Add(propertyName);
             }
         }
 
         private void NotifyCommands(string propertyName)
         {
-            List<ICommand> commands;
             lock (notifications)
             {
-                if (!notifications.TryGetValue(propertyName, out commands))
+                if (!notifications.Contains(propertyName))
                 {
                     return;
                 }
-                commands = new List<ICommand>(commands);
             }
-            commands.ForEach(c => (c as DelegateCommand)?.RaiseCanExecuteChanged());
             RequeryCommands();
         }
 
