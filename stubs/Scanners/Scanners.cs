@@ -2,8 +2,9 @@
  * Stand-in for the scanner engine (Mobilize.Assessment.ExecutionManager and the model types it
  * shares). A scanner module is a folder whose scanner.xml names the product, the file extensions
  * it analyses ("*" for every file) and its requirements, each met when the source holds files of
- * the requirement's extensions. Running a scanner counts the files and lines of its extensions,
- * writes them to <output>\<product>\Summary.html and reports its progress and end state.
+ * the requirement's extensions; a null inventory holds no files yet. Running a scanner counts the
+ * files and lines of its extensions, writes them to <output>\<product>\Report\Summary.html and
+ * reports its progress and end state.
  */
 using System;
 using System.Collections.Generic;
@@ -126,6 +127,11 @@ namespace Mobilize.Assessment.ExecutionManager.Factory
         private AssessmentDTO assessment;
         private volatile bool cancelled;
 
+        /// <summary>
+        /// The output folder of the last scanner set up; the technology detector's report links lead there.
+        /// </summary>
+        internal static string OutputDirectory { get; private set; }
+
         public AssessmentCoreManager(string modulePath, Dictionary<string, IEnumerable<string>> filesInventory)
         {
             XElement descriptor;
@@ -196,6 +202,7 @@ namespace Mobilize.Assessment.ExecutionManager.Factory
         public bool SetUp(AssessmentDTO assessment)
         {
             this.assessment = assessment;
+            OutputDirectory = assessment.OutputDirectory;
             EventAggregator = assessment.EventAggregator ?? EventAggregator;
             return Status == ScannerStatus.Ready && Directory.Exists(assessment.InputDirectory);
         }
@@ -228,7 +235,7 @@ namespace Mobilize.Assessment.ExecutionManager.Factory
                 ReportProgress((i + 1) * 100 / files.Count);
             }
 
-            string reportFolder = Path.Combine(assessment.OutputDirectory, ProductName);
+            string reportFolder = Path.Combine(assessment.OutputDirectory, ProductName, "Report");
             Directory.CreateDirectory(reportFolder);
             var rows = counts.Select(c => $"<tr><td>{WebUtility.HtmlEncode(c.Key)}</td><td>{c.Value[0]}</td><td>{c.Value[1]}</td></tr>");
             File.WriteAllText(Path.Combine(reportFolder, "Summary.html"),
@@ -261,7 +268,8 @@ namespace Mobilize.Assessment.ExecutionManager.Factory
         private void ReportProgress(int percentage)
         {
             EventAggregator.GetEvent<PercentageProgressMessage>().Publish(percentage);
-            Reporters.ForEach(r => r.Action?.Invoke(percentage));
+            // A snapshot: the progress page adds its reporters while the first scanner already runs.
+            Reporters.ToList().ForEach(r => r.Action?.Invoke(percentage));
         }
 
         private void Log(string message)
@@ -275,7 +283,7 @@ namespace Mobilize.Assessment.ExecutionManager.Factory
 
         private IEnumerable<string> FilesOf(string[] fileExtensions)
         {
-            return filesInventory.Where(f => fileExtensions.Contains("*") || fileExtensions.Contains(f.Key)).SelectMany(f => f.Value);
+            return (filesInventory ?? new Dictionary<string, IEnumerable<string>>()).Where(f => fileExtensions.Contains("*") || fileExtensions.Contains(f.Key)).SelectMany(f => f.Value);
         }
 
         private static string[] Split(string list)

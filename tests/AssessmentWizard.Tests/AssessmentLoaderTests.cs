@@ -12,26 +12,23 @@ using Zenletia.AssessmentWizard.Utilities;
 namespace Zenletia.AssessmentWizard.Tests
 {
     /// <summary>
-    /// Lays two scanner modules beside the wizard, each zipped as the wizard expects. Their folder
-    /// names end in \&lt;Product&gt;, the product name that GetScannersPath takes from a Windows path.
+    /// Lays the shipped scanner modules beside the wizard, each zipped as the wizard expects. Their
+    /// folder names end in \&lt;Product&gt;, the product name that GetScannersPath takes from a
+    /// Windows path.
     /// </summary>
     public class ScannerModulesFixture
     {
         public ScannerModulesFixture()
         {
-            AddModule("CSharp", ".cs", "<Requirement Name=\"BuiltProject\" Title=\"Built\" Required=\"false\" Extensions=\".dll\" HelpLink=\"https://help.example/built\" />");
-            AddModule("Vb", ".vb", "<Requirement Name=\"Runtime\" Title=\"Runtime files\" Required=\"true\" Extensions=\".ocx\" HelpLink=\"https://help.example/runtime\" />");
-        }
-
-        private static void AddModule(string product, string extensions, string requirement)
-        {
-            string folder = Path.Combine(DeploymentUtils.DeploymentPath, "modules\\" + product);
-            string source = TestFolders.Create();
-            TestFolders.WriteFile(source, "scanner.xml", $"<Scanner Product=\"{product}\" FriendlyName=\"{product}\" Extensions=\"{extensions}\" Help=\"https://help.example/\">{requirement}</Scanner>");
-            Directory.CreateDirectory(folder);
-            string zip = Path.Combine(folder, "Mobilize." + product + ".Scanner.zip");
-            File.Delete(zip);
-            ZipFile.CreateFromDirectory(source, zip);
+            foreach (string source in Directory.GetDirectories(Path.Combine(DeploymentUtils.WorkingDirectory, "modules")))
+            {
+                string product = Path.GetFileName(source);
+                string folder = Path.Combine(DeploymentUtils.DeploymentPath, "modules\\" + product);
+                Directory.CreateDirectory(folder);
+                string zip = Path.Combine(folder, "Mobilize." + product + ".Scanner.zip");
+                File.Delete(zip);
+                ZipFile.CreateFromDirectory(source, zip);
+            }
         }
     }
 
@@ -46,39 +43,44 @@ namespace Zenletia.AssessmentWizard.Tests
             return new AssessmentLoader(builder);
         }
 
-        [Fact]
-        public void AMissingRequiredDependencyFailsTheCheckAndLeavesOnlyTheReadyScannerToRun()
+        private string[] StatusOfRows(AssessmentLoader loader)
         {
-            var loader = LoaderOver(".cs", ".vb");
-
-            Assert.False(loader.CheckScannerDependencies());
-            Assert.Equal(new[] { "CSharp" }, loader.GetScannersToExecute().Select(s => s.ProductName));
-            Assert.Equal(ScannerStatus.Missing, loader.Scanners.Single(s => s.ProductName == "Vb").Status);
-            var rows = loader.CheckAnalyzersDependencies();
-            Assert.Equal(new[] { "CSharp/BuiltProject", "Vb/Runtime" }, rows.Select(r => r.Analyzer + "/" + r.DependencyName).OrderBy(r => r));
-            Assert.All(rows, r => Assert.Equal(statusTexts.DependencyStatusString[DependencyStatus.MissingDependecy], r.Status));
-            Assert.Equal(new[] { false, true }, loader.GetScannerStatus().OrderBy(s => s.Name).Select(s => s.NotReady));
+            return loader.CheckAnalyzersDependencies().OrderBy(r => r.DependencyName).Select(r => r.Analyzer + "/" + r.DependencyName + ": " + r.Status).ToArray();
         }
 
         [Fact]
-        public void MetDependenciesPassTheCheckAndReadReady()
+        public void CodeWithoutItsProjectFilesFailsTheCheckAndLeavesOnlyTheOtherScannerToRun()
         {
-            var loader = LoaderOver(".cs", ".dll", ".vb", ".ocx");
+            var loader = LoaderOver(".cs", ".txt");
+
+            Assert.False(loader.CheckScannerDependencies());
+            Assert.Equal(new[] { "Others" }, loader.GetScannersToExecute().Select(s => s.ProductName));
+            Assert.Equal(ScannerStatus.Missing, loader.Scanners.Single(s => s.ProductName == "CSharp").Status);
+            string missing = statusTexts.DependencyStatusString[DependencyStatus.MissingDependecy];
+            Assert.Equal(new[] { "CSharp/BuiltProject: " + missing, "CSharp/ProjectFiles: " + missing }, StatusOfRows(loader));
+            Assert.Equal(new[] { true, false }, loader.GetScannerStatus().OrderBy(s => s.Name).Select(s => s.NotReady));
+        }
+
+        [Fact]
+        public void AMissingOptionalRequirementDoesNotFailTheCheck()
+        {
+            var loader = LoaderOver(".cs", ".sln");
 
             Assert.True(loader.CheckScannerDependencies());
             Assert.Equal(2, loader.GetScannersToExecute().Count);
-            Assert.All(loader.CheckAnalyzersDependencies(), r => Assert.Equal(statusTexts.DependencyStatusString[DependencyStatus.Ready], r.Status));
+            Assert.Equal(new[] { "CSharp/BuiltProject: " + statusTexts.DependencyStatusString[DependencyStatus.MissingDependecy], "CSharp/ProjectFiles: " + statusTexts.DependencyStatusString[DependencyStatus.Ready] }, StatusOfRows(loader));
         }
 
         [Fact]
-        public void ScannersWithoutSourceToAnalyseAreLeftOut()
+        public void BeforeAFolderIsChosenTheScannersLoadWithNamesThatCanNameTheirButtons()
         {
-            var loader = LoaderOver(".txt");
+            var loader = new AssessmentLoader(new AssessmentBuilder(new EventAggregator()));
 
+            Assert.Equal(new[] { "CSharp", "Others" }, loader.Scanners.Select(s => s.ProductName).OrderBy(p => p));
+            Assert.All(loader.Scanners, s => Assert.Matches("^[A-Za-z_][A-Za-z0-9_]*$", s.FriendlyProductName));
             Assert.True(loader.CheckScannerDependencies());
             Assert.Empty(loader.GetScannersToExecute());
             Assert.Empty(loader.CheckAnalyzersDependencies());
-            Assert.Empty(loader.GetScannerStatus());
         }
     }
 }
