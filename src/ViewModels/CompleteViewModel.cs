@@ -244,10 +244,12 @@ namespace Zenletia.AssessmentWizard.ViewModels
             set { this.SetPropertyValue(() => AssessmentDescription, value); }
         }
 
+        /// <summary>
+        /// Read live from the directory-selection view model, which derives it from the chosen folder.
+        /// </summary>
         public string AssessmentName
         {
-            get { return this.GetPropertyValue(() => AssessmentName); }
-            set { this.SetPropertyValue(() => AssessmentName, value); }
+            get { return ViewModelLocator.SelectDirectoryViewModel.AssessmentName; }
         }
 
         public bool CannotUpload

@@ -254,8 +254,8 @@ namespace Zenletia.AssessmentWizard.ViewModels
                 Busy = true;
                 viewmodelLocator.MainWindowViewModel.InProcess = true;
                 // Trimming applies only to the format check; Login still sends Username exactly as
-                // typed.
-                var user = Username.Trim();
+                // typed. An e-mail never typed is null and fails the check like any other.
+                var user = Username?.Trim();
                 if (IsValidEmail(user))
                 {
 
