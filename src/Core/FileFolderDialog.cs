@@ -36,7 +36,8 @@ namespace Zenletia.AssessmentWizard.Core
             // ShowDialog later sets ValidateNames to false on every display, which overrides the
             // true set here.
             this.Dialog.ValidateNames = true;
-            this.Dialog.CheckFileExists = true;
+            // The placeholder names no file, so a check for an existing file would refuse it.
+            this.Dialog.CheckFileExists = false;
             this.Dialog.CheckPathExists = false;
             // SelectedPath recognizes this placeholder by its ending, including the trailing dot.
             this.Dialog.FileName = "Folder Selection.";

@@ -74,7 +74,7 @@ namespace Zenletia.AssessmentWizard.Services
         public int Progress { get; private set; }
 
         /// <summary>
-        /// Counts the scanners started and is incremented after each thread start, so when the
+        /// Counts the scanners started and is incremented before each thread start, so when the
         /// state handler runs it already includes the scanner that just ended.
         /// </summary>
         private int AssessmentProcessed { get; set; }
@@ -194,11 +194,11 @@ namespace Zenletia.AssessmentWizard.Services
                 new Dictionary<string, string> {
                     {"Value",$"Starting-{CurrentAssessment.ProductName}" }
                 });
-            CurrentAssessmentThread.Start();
-            NotifierMessageService.InstanceNotifier.Log("Execution started of " + CurrentAssessment.ProductName + " assessment", MessageTypes.Info);
             // Example: with three scanners this reads 1 while the first one runs, and its state
             // message then sets Progress to 33.
             AssessmentProcessed = AssessmentProcessed + 1;
+            CurrentAssessmentThread.Start();
+            NotifierMessageService.InstanceNotifier.Log("Execution started of " + CurrentAssessment.ProductName + " assessment", MessageTypes.Info);
         }
 
         /// <summary>
@@ -230,9 +230,10 @@ namespace Zenletia.AssessmentWizard.Services
             catch
             {
                 // After a five-second pause, Error is published on the reporter aggregator rather
-                // than on the scanner's own aggregator.
+                // than on the scanner's own aggregator, unless the run was cancelled.
                 Thread.Sleep(5000);
-                EventAggregatorReporter.GetEvent<ExecutionStateMessage>().Publish(ProgressState.Error, MessageTypes.Info);
+                if (!executionIsCancelled)
+                    EventAggregatorReporter.GetEvent<ExecutionStateMessage>().Publish(ProgressState.Error, MessageTypes.Info);
             }
         }
 

@@ -105,7 +105,7 @@ namespace Zenletia.AssessmentWizard.Services
             {
                 if (moveAppData)
                 {
-                    CopyFolder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mobilize.Net", "AssessmentWizard"), Path.Combine(inputPath, "AWLogs", DateTime.Now.ToString("yyyyMMddhhmm") ?? string.Empty));
+                    CopyFolder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mobilize.Net", "AssessmentWizard"), Path.Combine(inputPath, "AWLogs", DateTime.Now.ToString("yyyyMMddHHmm") ?? string.Empty));
                 }
 
                 fileManagement.DeleteDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mobilize.Net", "AssessmentWizard"));
@@ -165,7 +165,9 @@ namespace Zenletia.AssessmentWizard.Services
         {
             // All TmpWorkDir folders at any depth are collected. Their files are moved into a
             // fresh random folder under the system temp path, outside the output path, so the zip
-            // made below does not contain this scratch data.
+            // made below does not contain this scratch data. Each folder's files get a subfolder
+            // of their own, as two scanners may leave files of the same name, and the temp folder
+            // is deleted once the zip is made.
             var files = Directory.EnumerateDirectories(outPutPath, "TmpWorkDir", SearchOption.AllDirectories).ToList();
 
             var tempDirectory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -174,7 +176,8 @@ namespace Zenletia.AssessmentWizard.Services
 
             foreach (var item in files)
             {
-                Directory.GetFiles(item).ForEach(x => File.Move(x, Path.Combine(tempDirectory, Path.GetFileName(x))));
+                var itemDirectory = Directory.CreateDirectory(Path.Combine(tempDirectory, Path.GetRandomFileName())).FullName;
+                Directory.GetFiles(item).ForEach(x => File.Move(x, Path.Combine(itemDirectory, Path.GetFileName(x))));
             }
 
             // The archive name is the input folder's last segment with any .sln removed, plus a
@@ -182,9 +185,10 @@ namespace Zenletia.AssessmentWizard.Services
             // Assessment-MyApp-<timestamp>.zip in ZippedReport. The same name without the prefix
             // is passed to Compress as the folder name.
             var folderName = Path.GetFileName(inputFolder).Replace(".sln", string.Empty) + "-" +
-                                DateTime.Now.ToString("yyyyMMddhhmm").Replace("/", string.Empty).Replace(":", string.Empty);
+                                DateTime.Now.ToString("yyyyMMddHHmm").Replace("/", string.Empty).Replace(":", string.Empty);
             var outputFile = Path.Combine(outPutPath, "ZippedReport", "Assessment-" + folderName + ".zip");
             compressFileUtils.Compress(Path.Combine(outPutPath, "*"), outputFile, folderName);
+            fileManagement.DeleteDirectory(tempDirectory);
 
             // The event is reported only after Compress returns, so it marks a finished zip.
             ExecutionData.Instance.Collector.ReportEvent("WizardEvent",

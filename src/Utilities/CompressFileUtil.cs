@@ -17,11 +17,11 @@ namespace Zenletia.AssessmentWizard.Utilities
     {
         public void Compress(string inputPath, string outPath, string fileName = null)
         {
-            // The target name is outPath itself if it ends in .zip; otherwise it is fileName, then
-            // the directory part of inputPath, then that of outPath. With outPath "out" and
-            // fileName "report.zip" the archive is out\report.zip.
-            string targetName = outPath.EndsWith(".zip") ? outPath : fileName ?? Path.GetDirectoryName(inputPath) ?? Path.GetDirectoryName(outPath);
-            string outputPath = Path.Combine(outPath, targetName);
+            // The archive is outPath itself if it ends in .zip; otherwise it is named fileName, then
+            // the last folder of inputPath's directory part, then that of outPath, inside outPath.
+            // With outPath "out" and fileName "report.zip" the archive is out\report.zip.
+            string targetName = fileName ?? Path.GetFileName(Path.GetDirectoryName(inputPath)) ?? Path.GetFileName(Path.GetDirectoryName(outPath));
+            string outputPath = outPath.EndsWith(".zip") ? outPath : Path.Combine(outPath, targetName);
             // 'a' is 7-Zip's add command; it adds inputPath to that archive and creates the
             // archive if needed.
             this.SevenZip($"a \"{outputPath}\" \"{inputPath}\"");
@@ -60,6 +60,10 @@ namespace Zenletia.AssessmentWizard.Utilities
                         Arguments = arguments,
                         CreateNoWindow = true,
                         WindowStyle = ProcessWindowStyle.Hidden,
+                        // The tool's output and errors are read into the handlers below.
+                        UseShellExecute = false,
+                        RedirectStandardOutput = true,
+                        RedirectStandardError = true,
                     }
                 };
                 compiler.OutputDataReceived += (sender, args) =>
@@ -68,12 +72,17 @@ namespace Zenletia.AssessmentWizard.Utilities
                 };
                 compiler.ErrorDataReceived += (sender, args) =>
                 {
+                    // The end of the stream comes as null data, which is no error.
+                    if (args.Data == null) return;
                     Mobilize.Common.Notifier.NotifierMessageService.InstanceNotifier.Log(args.Data, Mobilize.Common.Notifier.MessageTypes.Error);
                 };
                 compiler.Start();
+                compiler.BeginOutputReadLine();
+                compiler.BeginErrorReadLine();
                 // WaitForExit blocks the calling thread until 7za finishes; a failure to start is
                 // logged as an error and swallowed, so callers get no exception.
                 compiler.WaitForExit();
+                compiler.Dispose();
             }
             catch (Exception e)
             {

@@ -466,8 +466,8 @@ namespace Zenletia.AssessmentWizard.ViewModels
 
         /// <summary>
         /// Always valid when not archiving. Otherwise it fails when only a snapshot is wanted and
-        /// no path is given, or when the parent folder of the path does not exist; for example,
-        /// C:\snap\a.zip needs C:\snap.
+        /// no path is given, or when the path is empty or its parent folder does not exist; for
+        /// example, C:\snap\a.zip needs C:\snap.
         /// </summary>
         private bool IsValidArchiveSnapshot
         {
@@ -478,7 +478,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
                     if (this.IsOnlyArchivingSnapshot && String.IsNullOrEmpty(ArchiveSanpshotPath))
                         return false;
 
-                    if (!Directory.Exists(Path.GetDirectoryName(ArchiveSanpshotPath)))
+                    if (String.IsNullOrEmpty(ArchiveSanpshotPath) || !Directory.Exists(Path.GetDirectoryName(ArchiveSanpshotPath)))
                         return false;
                 }
                 return true;
@@ -575,7 +575,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
                 MessageBox.Show(string.Format("SessionID cannot be empty. Please try to login again."));
                 return false;
             }
-            return IsValid(solutionPath, false);
+            return IsValid(solutionPath, IsAlreadyCompiled);
         }
 
         private bool IsValid(SolutionPath solutionPath, bool isAlreadyCompiled)

@@ -526,6 +526,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
                 var waitHandle = new WaitHandle[] { new AutoResetEvent(false), new AutoResetEvent(false) };
 
                 Error = assessmentBuilder.AssessmentUploaderService.LoginAgain(waitHandle, ViewModelLocator);
+                Array.ForEach(waitHandle, handle => handle.Dispose());
                 if (Error.Equals(string.Empty))
                 {
                     InternetConnectionError = false;
@@ -573,13 +574,15 @@ namespace Zenletia.AssessmentWizard.ViewModels
         }
 
         /// <summary>
-        /// Sets UploadingResults to false, which already makes UploadResultsAvailable true through
-        /// its setter. The next line sets that flag again explicitly.
+        /// Ends the uploading state. Sets UploadingResults to false, which already makes
+        /// UploadResultsAvailable true through its setter. The next line sets that flag again
+        /// explicitly.
         /// </summary>
         private void SetWarningInResultsView(string message)
         {
             InternetConnectionError = true;
             Error = message;
+            Uploading = false;
             UploadingResults = false;
             UploadResultsAvailable = true;
         }
@@ -629,8 +632,9 @@ namespace Zenletia.AssessmentWizard.ViewModels
                 Uploading = true;
                 CannotUpload = false;
                 UploadingResults = true;
-                // Return here so that the local fallback below never runs alongside the upload.
-                Task.Factory.StartNew(UploadAssessmentFile);
+                // Return here so that the local fallback below never runs alongside the upload. An
+                // exception thrown inside the task ends in the same warning as a failed upload.
+                Task.Factory.StartNew(UploadAssessmentFile).ContinueWith(task => SetWarningInResultsView(task.Exception.InnerException.Message), TaskContinuationOptions.OnlyOnFaulted);
                 return;
             }
             PreprocessZipFile();

@@ -236,7 +236,9 @@ namespace Zenletia.AssessmentWizard.ViewModels
             else
             {
                 // ShowDialog blocks until a command in the dialog closes it, so the flag checked
-                // next already holds the user's choice.
+                // next already holds the user's choice; it is cleared first, so a dialog closed
+                // any other way counts as no.
+                confirmationReceivedToContinue = false;
                 OpenDependenciesConfirmationView();
                 if (confirmationReceivedToContinue)
                 {

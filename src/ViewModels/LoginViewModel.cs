@@ -247,11 +247,12 @@ namespace Zenletia.AssessmentWizard.ViewModels
                 Error = "A password is required";
                 return;
             }
+            // Busy is set before the work is queued, so a second click finds SignInCommand
+            // disabled. Busy and InProcess stay set for the whole attempt, until both are cleared
+            // at the end.
+            Busy = true;
             ThreadPool.QueueUserWorkItem(x =>
             {
-                // Busy and InProcess stay set for the whole attempt, which keeps SignInCommand
-                // disabled until both are cleared at the end.
-                Busy = true;
                 viewmodelLocator.MainWindowViewModel.InProcess = true;
                 // Trimming applies only to the format check; Login still sends Username exactly as
                 // typed. An e-mail never typed is null and fails the check like any other.

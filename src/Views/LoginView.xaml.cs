@@ -47,8 +47,10 @@ namespace Zenletia.AssessmentWizard.Views
         }
 
         /// <summary>
-        /// Return is marked handled either way. Sign-in is invoked directly with null arguments
-        /// only when the terms box is checked, and other keys pass through.
+        /// Return is marked handled either way. The view model is captured first, as on a password
+        /// change, in case DataContext was set after construction and nothing was typed yet.
+        /// Sign-in is invoked directly with null arguments only when the terms box is checked and no
+        /// sign-in is running, and other keys pass through.
         /// </summary>
         private void Password_KeyDown(object sender, KeyEventArgs e)
         {
@@ -56,7 +58,8 @@ namespace Zenletia.AssessmentWizard.Views
             {
                 case Key.Return:
                     e.Handled = true;
-                    if (AcceptedTerms.IsChecked == true)
+                    Password_PasswordChanged(sender, e);
+                    if (AcceptedTerms.IsChecked == true && !datacontext.Busy)
                     {
                         datacontext.ExecuteSignInCommand(null, null);
                     }

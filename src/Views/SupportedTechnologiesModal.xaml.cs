@@ -6,6 +6,7 @@
 using Zenletia.AssessmentWizard.Core;
 using Mobilize.Assessment.ExecutionManager.Interfaces;
 using System.Diagnostics;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -29,13 +30,15 @@ namespace Zenletia.AssessmentWizard.Views
         
         /// <summary>
         /// Buttons are added to the wrap panel in scanner order. Each one's Tag holds the value
-        /// returned by GetProductHelp, which is read back as a string on click.
+        /// returned by GetProductHelp, which is read back as a string on click. Its name is the
+        /// friendly product name with every character that an element name cannot hold, such as a
+        /// space, dot, hyphen or '#', replaced by '_'.
         /// </summary>
         private void LoadTechnologiesButton()
         {
             (Application.Current.FindResource("ViewModelLocator") as WizardViewModelLocator).AssessmentBuilder.AssessmentLoader.Scanners.ForEach(s =>
             {
-                Button scannerBtn = new Button { Name = s.FriendlyProductName, Style = Application.Current.Resources["TechnologyButton"] as Style, Content = s.FriendlyProductName, Tag = s.GetProductHelp(), Cursor = Cursors.Hand };
+                Button scannerBtn = new Button { Name = Regex.Replace(s.FriendlyProductName, @"\W", "_"), Style = Application.Current.Resources["TechnologyButton"] as Style, Content = s.FriendlyProductName, Tag = s.GetProductHelp(), Cursor = Cursors.Hand };
                 scannerBtn.Click += OpenBrowserClick;
                 this.TechnologiesWrapPanel.Children.Add(scannerBtn);
             });

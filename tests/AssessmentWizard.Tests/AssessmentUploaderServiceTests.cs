@@ -33,6 +33,23 @@ namespace Zenletia.AssessmentWizard.Tests
         }
 
         [Fact]
+        public void TheReportZipLeavesOutTheScratchFilesOfEveryScanner()
+        {
+            string output = TestFolders.Create();
+            TestFolders.WriteFile(output, Path.Combine("CSharp", "Report", "Summary.html"), "summary");
+            TestFolders.WriteFile(output, Path.Combine("CSharp", "TmpWorkDir", "scratch.tmp"));
+            TestFolders.WriteFile(output, Path.Combine("Others", "TmpWorkDir", "scratch.tmp"));
+            string target = TestFolders.Create();
+
+            // The usage event reported after the zip is made needs WPF, which does not run here.
+            Record.Exception(() => uploader.GenerateAssessmentZip(Path.Combine(TestFolders.Create(), "App.sln"), output));
+            new CompressFileUtil().Descompress(Assert.Single(Directory.GetFiles(Path.Combine(output, "ZippedReport"))), target);
+
+            Assert.Equal("summary", File.ReadAllText(Path.Combine(target, "CSharp", "Report", "Summary.html")));
+            Assert.Empty(Directory.GetFiles(target, "scratch.tmp", SearchOption.AllDirectories));
+        }
+
+        [Fact]
         public void DeleteTempFilesKeepsTheZipUnlessAskedToDeleteIt()
         {
             string output = TestFolders.Create();

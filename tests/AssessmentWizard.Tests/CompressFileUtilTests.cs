@@ -26,6 +26,25 @@ namespace Zenletia.AssessmentWizard.Tests
         }
 
         [Fact]
+        public void AnArchiveLandsInTheOutputFolderOrAtTheZipPathGiven()
+        {
+            string source = TestFolders.Create();
+            TestFolders.WriteFile(source, "Summary.html", "summary");
+            string output = TestFolders.Create();
+
+            // Without a zip name the archive is named after the input's folder, inside the output.
+            compressFileUtil.Compress(Path.Combine(source, "*"), output);
+            Assert.StartsWith(Path.GetFileName(source), Path.GetFileName(Assert.Single(Directory.GetFiles(output))));
+
+            // A relative zip path is taken from the tool's folder, as 7za runs there.
+            string relative = Path.GetRandomFileName() + ".zip";
+            compressFileUtil.Compress(Path.Combine(source, "*"), relative);
+            string archive = Path.Combine(Path.GetDirectoryName(typeof(CompressFileUtil).Assembly.Location), relative);
+            Assert.True(File.Exists(archive));
+            File.Delete(archive);
+        }
+
+        [Fact]
         public void GetZipFileTakesTheNewestFileAndIsEmptyWithoutOne()
         {
             string folder = TestFolders.Create();
