@@ -293,11 +293,11 @@ namespace Zenletia.AssessmentWizard.Services
             }
         }
 
-        private void ReportCurrentAssessmentState(ProgressState obj)
+        private void ReportCurrentAssessmentState(ProgressState state)
         {
             // Idle is not an ending state; every other state, Error included, is treated as the
             // end of the current scanner.
-            if (obj == ProgressState.Idle || executionIsCancelled)
+            if (state == ProgressState.Idle || executionIsCancelled)
                 return;
 
             // Example: two of four scanners started gives 0.5 and sets Progress to 50.
@@ -305,7 +305,7 @@ namespace Zenletia.AssessmentWizard.Services
             Progress = (int)(100 * processedPercentage);
             ReportGlobalProgress(Progress);
             CurrentAssessment.FinishAssessment();
-            if (obj == ProgressState.Error)
+            if (state == ProgressState.Error)
             {
                 ExecutionData.Instance.Collector.ReportEvent("CoreEvent",
                     new Dictionary<string, string> {

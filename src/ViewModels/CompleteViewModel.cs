@@ -159,7 +159,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
         /// <summary>
         /// Despite its name, this handler navigates by publishing NavigateToAborted.
         /// </summary>
-        public void ExecuteIssuesViewCommand(object sender, ExecutedRoutedEventArgs eventArgss)
+        public void ExecuteIssuesViewCommand(object sender, ExecutedRoutedEventArgs eventArgs)
         {
             EventAggregator.PublishMessage(new NavigateToAborted());
         }

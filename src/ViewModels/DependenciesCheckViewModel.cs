@@ -300,16 +300,16 @@ namespace Zenletia.AssessmentWizard.ViewModels
             AddPropertyChangedNotification(() => WithWarnings);
         }
 
-        private void CanExecuteContinueAnywayCommand(object arg1, CanExecuteRoutedEventArgs arg2)
+        private void CanExecuteContinueAnywayCommand(object sender, CanExecuteRoutedEventArgs eventArgs)
         {
-            arg2.CanExecute = true;
+            eventArgs.CanExecute = true;
         }
 
         /// <summary>
         /// Expects confirmationAnalysisView to have been opened, because Close is called on it
         /// without a null check.
         /// </summary>
-        private void ExecuteContinueAnywayCommand(object arg1, ExecutedRoutedEventArgs arg2)
+        private void ExecuteContinueAnywayCommand(object sender, ExecutedRoutedEventArgs eventArgs)
         {
             ExecutionData.Instance.Collector.ReportEvent("NavigationEvent", new Dictionary<string, string>
             {
@@ -319,16 +319,16 @@ namespace Zenletia.AssessmentWizard.ViewModels
             confirmationAnalysisView.Close();
         }
 
-        private void CanExecuteAlreadyCompiledCommand(object arg1, CanExecuteRoutedEventArgs arg2)
+        private void CanExecuteAlreadyCompiledCommand(object sender, CanExecuteRoutedEventArgs eventArgs)
         {
-            arg2.CanExecute = true;
+            eventArgs.CanExecute = true;
         }
 
         /// <summary>
         /// Behaves the same as continue-anyway, except that the reported value tells the two
         /// choices apart.
         /// </summary>
-        private void ExecuteAlreadyCompiledCommand(object arg1, ExecutedRoutedEventArgs arg2)
+        private void ExecuteAlreadyCompiledCommand(object sender, ExecutedRoutedEventArgs eventArgs)
         {
             ExecutionData.Instance.Collector.ReportEvent("NavigationEvent", new Dictionary<string, string>
             {
@@ -339,12 +339,12 @@ namespace Zenletia.AssessmentWizard.ViewModels
         }
 
 
-        private void CanExecuteAnalysisConfirmationCommand(object arg1, CanExecuteRoutedEventArgs arg2)
+        private void CanExecuteAnalysisConfirmationCommand(object sender, CanExecuteRoutedEventArgs eventArgs)
         {
-            arg2.CanExecute = true;
+            eventArgs.CanExecute = true;
         }
 
-        private void ExecuteAnalysisConfirmationCommand(object arg1, ExecutedRoutedEventArgs arg2)
+        private void ExecuteAnalysisConfirmationCommand(object sender, ExecutedRoutedEventArgs eventArgs)
         {
             ExecutionData.Instance.Collector.ReportEvent("NavigationEvent", new Dictionary<string, string>
             {
@@ -356,12 +356,12 @@ namespace Zenletia.AssessmentWizard.ViewModels
             dependenciesConfirmationView.Close();
         }
 
-        private void CanExecuteCloseDependenciesConfirmationCommand(object arg1, CanExecuteRoutedEventArgs arg2)
+        private void CanExecuteCloseDependenciesConfirmationCommand(object sender, CanExecuteRoutedEventArgs eventArgs)
         {
-            arg2.CanExecute = true;
+            eventArgs.CanExecute = true;
         }
 
-        private void ExecuteCloseDependenciesConfirmationCommand(object arg1, ExecutedRoutedEventArgs arg2)
+        private void ExecuteCloseDependenciesConfirmationCommand(object sender, ExecutedRoutedEventArgs eventArgs)
         {
             ExecutionData.Instance.Collector.ReportEvent("NavigationEvent", new Dictionary<string, string>
             {
@@ -373,12 +373,12 @@ namespace Zenletia.AssessmentWizard.ViewModels
             dependenciesConfirmationView.Close();
         }
 
-        private void CanExecuteCloseConfirmationAnalysisViewCommand(object arg1, CanExecuteRoutedEventArgs arg2)
+        private void CanExecuteCloseConfirmationAnalysisViewCommand(object sender, CanExecuteRoutedEventArgs eventArgs)
         {
-            arg2.CanExecute = true;
+            eventArgs.CanExecute = true;
         }
 
-        private void ExecuteCloseConfirmationAnalysisViewCommand(object arg1, ExecutedRoutedEventArgs arg2)
+        private void ExecuteCloseConfirmationAnalysisViewCommand(object sender, ExecutedRoutedEventArgs eventArgs)
         {
             ExecutionData.Instance.Collector.ReportEvent("NavigationEvent", new Dictionary<string, string>
             {
@@ -388,12 +388,12 @@ namespace Zenletia.AssessmentWizard.ViewModels
             WithWarnings = false;
         }
 
-        private void CanExecuteSetCursorNormalCommand(object arg1, CanExecuteRoutedEventArgs arg2)
+        private void CanExecuteSetCursorNormalCommand(object sender, CanExecuteRoutedEventArgs eventArgs)
         {
-            arg2.CanExecute = true;
+            eventArgs.CanExecute = true;
         }
 
-        private void ExecuteSetCursorNormalCommand(object arg1, ExecutedRoutedEventArgs arg2)
+        private void ExecuteSetCursorNormalCommand(object sender, ExecutedRoutedEventArgs eventArgs)
         {
             // Clearing the override gives control of the cursor back to the elements under the
             // mouse, which undoes the wait cursor set when a dialog opens or a re-check starts.
@@ -407,7 +407,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
             eventArgs.CanExecute = assessmentBuilder.AssessmentLoader.Scanners.Any(s => s.Status == ScannerStatus.Missing);
         }
 
-        private void ExecuteCheckDependenciesCommand(object sender, ExecutedRoutedEventArgs arg2)
+        private void ExecuteCheckDependenciesCommand(object sender, ExecutedRoutedEventArgs eventArgs)
         {
             ReRunCheck();
         }

@@ -144,7 +144,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
         /// Set to true by DomainMapper when a domain cannot be converted to ASCII; nothing in this
         /// class resets it.
         /// </summary>
-        private bool InvalidEmail1 { get; set; }
+        private bool InvalidEmail { get; set; }
 
         
         /// <summary>
@@ -362,7 +362,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
         /// Callback for the Regex.Replace in IsValidEmail. Group 1 is the first '@' and group 2 is
         /// everything after it, which IdnMapping converts to ASCII; for example, bücher.example
         /// becomes xn--bcher-kva.example. If GetAscii throws ArgumentException, the domain is kept
-        /// unchanged, InvalidEmail1 is set, and the final pattern decides.
+        /// unchanged, InvalidEmail is set, and the final pattern decides.
         /// </summary>
         private string DomainMapper(Match match)
         {
@@ -376,7 +376,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
             }
             catch (ArgumentException)
             {
-                InvalidEmail1 = true;
+                InvalidEmail = true;
             }
             return match.Groups[1].Value + domainName;
         }

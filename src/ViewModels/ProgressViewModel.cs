@@ -112,11 +112,11 @@ namespace Zenletia.AssessmentWizard.ViewModels
         /// </summary>
         public int Progress
         {
-            get { return Progress1; }
+            get { return ProgressValue; }
             set
             {
-                Progress1 = value;
-                IsAnalyzing = Progress1 > 0;
+                ProgressValue = value;
+                IsAnalyzing = ProgressValue > 0;
                 IsAnalyzingWithDetails = IsAnalyzing && isShowingDetails;
                 IsAnalyzingWithoutDetails = IsAnalyzing && !isShowingDetails;
                 SetPropertyValue(() => Progress, value);
@@ -148,7 +148,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
         /// <summary>
         /// Backing value for Progress; the getter reads it, not the stored property value.
         /// </summary>
-        private int Progress1 { get; set; }
+        private int ProgressValue { get; set; }
 
         public void CanExecuteCancelCommand(object sender, CanExecuteRoutedEventArgs eventArgs)
         {
@@ -306,9 +306,9 @@ namespace Zenletia.AssessmentWizard.ViewModels
         /// Handler for PercentageProgressMessage; it routes the payload through the Progress setter
         /// so that all display flags update together.
         /// </summary>
-        private void ProgressSetup(int obj)
+        private void ProgressSetup(int progress)
         {
-            Progress = obj;
+            Progress = progress;
         }
     }
 }
