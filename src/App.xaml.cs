@@ -219,7 +219,7 @@ namespace Zenletia.AssessmentWizard
             }
         }
 
-        private void ReportUnhandledExeption(DispatcherUnhandledExceptionEventArgs e)
+        private void ReportUnhandledException(DispatcherUnhandledExceptionEventArgs e)
         {
             // The user sees a fixed generic message, and the exception text goes only to the log.
             // When no exception is available, a generic one is created so that both the log and
@@ -239,7 +239,7 @@ namespace Zenletia.AssessmentWizard
 
         private void CurrentDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
-            ReportUnhandledExeption(e);
+            ReportUnhandledException(e);
             // Marking the exception handled keeps WPF from shutting the application down after the
             // aborted page is shown; the other two dispatcher handlers do the same.
             e.Handled = true;
@@ -247,13 +247,13 @@ namespace Zenletia.AssessmentWizard
 
         private void Current_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
-            ReportUnhandledExeption(e);
+            ReportUnhandledException(e);
             e.Handled = true;
         }
 
         private void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
-            ReportUnhandledExeption(e);
+            ReportUnhandledException(e);
             e.Handled = true;
         }
 

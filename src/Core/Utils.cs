@@ -33,15 +33,15 @@ namespace Zenletia.AssessmentWizard.Core
                 // Directory.GetDirectories throws DirectoryNotFoundException when the deployment
                 // folder does not exist. That exception is not caught here.
                 var directories = Directory.GetDirectories(deploymentPath);
-                foreach (string moudlePath in directories)
+                foreach (string modulePath in directories)
                 {
                     // The product name is the text after the last backslash. For example, a folder
                     // ending in \Foo gives "Foo", and the zip looked for is the fixed prefix, then
                     // "Foo", then ".Scanner.zip".
-                    string productName = moudlePath.Split('\\').Last();
-                    if (ExtractScannerModule(moudlePath, productName))
+                    string productName = modulePath.Split('\\').Last();
+                    if (ExtractScannerModule(modulePath, productName))
                     {
-                        path.Add(moudlePath);
+                        path.Add(modulePath);
                     }
                     else
                     {

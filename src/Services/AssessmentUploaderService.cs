@@ -299,8 +299,8 @@ namespace Zenletia.AssessmentWizard.Services
                 assessmentBuilder.AssessmentManagementService.SetupLanguagesInventory(files);
                 var assessmentExecs = new List<IAssessmentCoreManager>();
                 this.assessmentBuilder.AssessmentLoader.LogScannersStateBeforeExecution();
-                var asssessmentDTO = this.assessmentBuilder.AssessmentLoader.GetScannersToExecute();
-                foreach (var exec in asssessmentDTO)
+                var scannersToExecute = this.assessmentBuilder.AssessmentLoader.GetScannersToExecute();
+                foreach (var exec in scannersToExecute)
                 {
                     var assessment = new AssessmentDTO
                     {
@@ -357,10 +357,10 @@ namespace Zenletia.AssessmentWizard.Services
         /// <returns>Instance of MainWindowViewModel</returns>
         public MainWindowViewModel UploadMultipleAssessment(IStudioServices studioServices, string assessmentName, string outputPath)
         {
-            var outPutPath = Path.Combine(outputPath, "ZippedReport");
+            var zippedReportPath = Path.Combine(outputPath, "ZippedReport");
             // The zip is whatever GetZipFile finds in ZippedReport. It is uploaded as <execution
             // ID>.zip, so the uploaded name follows this run's ID and not the local file name.
-            String zipFile = compressFileUtils.GetZipFile(outPutPath);
+            String zipFile = compressFileUtils.GetZipFile(zippedReportPath);
             var viewModelLocator = Application.Current.FindResource("ViewModelLocator") as WizardViewModelLocator;
             viewModelLocator.MainWindowViewModel.InProcess = true;
             Guid guid = ExecutionData.Instance.ExecutionID;

@@ -51,7 +51,7 @@ namespace Zenletia.AssessmentWizard.Utilities
         {
             try
             {
-                Process compiler = new Process
+                Process process = new Process
                 {
                     StartInfo =
                     {
@@ -66,23 +66,23 @@ namespace Zenletia.AssessmentWizard.Utilities
                         RedirectStandardError = true,
                     }
                 };
-                compiler.OutputDataReceived += (sender, args) =>
+                process.OutputDataReceived += (sender, args) =>
                 {
                     Core.Utils.Log(args.Data);
                 };
-                compiler.ErrorDataReceived += (sender, args) =>
+                process.ErrorDataReceived += (sender, args) =>
                 {
                     // The end of the stream comes as null data, which is no error.
                     if (args.Data == null) return;
                     Mobilize.Common.Notifier.NotifierMessageService.InstanceNotifier.Log(args.Data, Mobilize.Common.Notifier.MessageTypes.Error);
                 };
-                compiler.Start();
-                compiler.BeginOutputReadLine();
-                compiler.BeginErrorReadLine();
+                process.Start();
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
                 // WaitForExit blocks the calling thread until 7za finishes; a failure to start is
                 // logged as an error and swallowed, so callers get no exception.
-                compiler.WaitForExit();
-                compiler.Dispose();
+                process.WaitForExit();
+                process.Dispose();
             }
             catch (Exception e)
             {

@@ -557,14 +557,14 @@ namespace Zenletia.AssessmentWizard.ViewModels
         {
             try
             {
-                var assessmentServiceResult = assessmentBuilder.AssessmentUploaderService.UploadMultipleAssessment(assessmentBuilder.StudioServices, AssessmentName, GetOutputPath());
+                var mainWindowViewModel = assessmentBuilder.AssessmentUploaderService.UploadMultipleAssessment(assessmentBuilder.StudioServices, AssessmentName, GetOutputPath());
                 // Success is decided only by whether the returned SolutionID contains the fixed
                 // marker text, and the result overwrites whatever Uploaded value the service set.
-                assessmentServiceResult.Uploaded = assessmentServiceResult.SolutionID.Contains("Solutions - Studio Miberia.net");
-                Uploaded = assessmentServiceResult.Uploaded;
-                CannotUpload = !assessmentServiceResult.Uploaded;
+                mainWindowViewModel.Uploaded = mainWindowViewModel.SolutionID.Contains("Solutions - Studio Miberia.net");
+                Uploaded = mainWindowViewModel.Uploaded;
+                CannotUpload = !mainWindowViewModel.Uploaded;
                 Uploading = false;
-                assessmentServiceResult.InProcess = false;
+                mainWindowViewModel.InProcess = false;
                 assessmentBuilder.AssessmentUploaderService.OpenSolution(assessmentBuilder.StudioServices);
             }
             catch (Exception exception)

@@ -245,7 +245,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
                     Progress = 0,
                 };
                 localAnalyzersDetails.Add(currentAnalyzer);
-                var progress = new AnalyzerDetailReporter()
+                var reporter = new AnalyzerDetailReporter()
                {
                    Action = (progressCount) =>
                    {
@@ -260,7 +260,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
                       }));
                    }
                };
-                assessment.Reporters.Add(progress);
+                assessment.Reporters.Add(reporter);
             }
 
             AnalyzersDetails = new ObservableCollection<AnalyzerDetail>(localAnalyzersDetails);

@@ -203,11 +203,11 @@ namespace Zenletia.AssessmentWizard.ViewModels
             // this handler.
             Mouse.OverrideCursor = Cursors.Wait;
 
-            var controller = ViewModelLocator.AssessmentBuilder.AssessmentManagementService;
+            var assessmentManagementService = ViewModelLocator.AssessmentBuilder.AssessmentManagementService;
 
             // Inventory is set up for the chosen folder before the scanners are loaded, and both
             // calls return before navigation starts.
-            controller.SetupFilesInventory(InputFolder);
+            assessmentManagementService.SetupFilesInventory(InputFolder);
             ViewModelLocator.AssessmentBuilder.AssessmentLoader.LoadScanners();
             // The cursor is cleared before moving on and again afterwards, so it is reset whether
             // or not navigation happens.
@@ -256,7 +256,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
             technologiesDetails.Close();
         }
 
-        private void OpenSupportedTechnologiesModal(Page window)
+        private void OpenSupportedTechnologiesModal(Page page)
         {
 
             // Records the opening as a navigation event before the modal is created.
@@ -266,11 +266,10 @@ namespace Zenletia.AssessmentWizard.ViewModels
             });
             Mouse.OverrideCursor = Cursors.Wait;
 
-            Page currentWindow = window;
             technologiesDetails = new SupportedTechnologiesModal();
             // The modal is placed 60 right and 40 down from the page's top-left corner in screen
             // coordinates; a page at screen (100, 200) gives Left 160 and Top 240.
-            Point p = currentWindow.PointToScreen(new System.Windows.Point(0, 0));
+            Point p = page.PointToScreen(new System.Windows.Point(0, 0));
             technologiesDetails.Left = p.X + 60;
             technologiesDetails.Top = p.Y + 40;
             // ShowDialog blocks until the modal closes, which ExecuteCloseTechnologiesModalCommand

@@ -28,12 +28,12 @@ namespace Zenletia.AssessmentWizard.Views
         {
             path = path.Replace("file:///", string.Empty);
             path = path.Contains("Classic ASP") ? path.Replace("Classic ASP", "Visual Basic") : path;
-            string directories = Directory.EnumerateDirectories(path).FirstOrDefault();
-            if(directories == null)
+            string firstDirectory = Directory.EnumerateDirectories(path).FirstOrDefault();
+            if(firstDirectory == null)
             {
                 return path;
             }
-            string file = Directory.GetFiles(directories, "*.html", SearchOption.AllDirectories).FirstOrDefault(x => x.Contains("Summary"));
+            string file = Directory.GetFiles(firstDirectory, "*.html", SearchOption.AllDirectories).FirstOrDefault(x => x.Contains("Summary"));
             if(file == null)
             {
                 return path;
