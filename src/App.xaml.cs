@@ -130,7 +130,7 @@ namespace Zenletia.AssessmentWizard
             {
                 OutputFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mobilize.Net", "AssessmentWizard", "AssessmentWizard.log"),
                 AppName = Assembly.GetExecutingAssembly().GetName().Name,
-                AppVersion = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).ProductVersion.ToString()
+                AppVersion = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).ProductVersion
             };
         }
 

@@ -27,7 +27,7 @@ namespace Zenletia.AssessmentWizard.Core
         public FileFolderDialog(string filter, bool allowFolderSelection = false)
         {
             this.Dialog.Filter = filter;
-            var languageExtension = (this.Dialog.Filter.Split('|').ToArray()).LastOrDefault();
+            var languageExtension = this.Dialog.Filter.Split('|').LastOrDefault();
             this.extension = languageExtension?.Trim().Replace("*", string.Empty);
             
             // Without folder selection, only the filter and the extension are set.

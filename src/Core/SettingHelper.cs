@@ -31,7 +31,7 @@ namespace Zenletia.AssessmentWizard.Core
 
             var path = Path.Combine(Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)), "Local", "Apps");
 
-            return !location.Contains(path.ToString());
+            return !location.Contains(path);
         }
 
         public static string StudioEnv()

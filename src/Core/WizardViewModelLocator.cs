@@ -10,7 +10,6 @@ using Zenletia.AssessmentWizard.Utilities;
 using Zenletia.AssessmentWizard.Utilities.Interfaces;
 using Zenletia.AssessmentWizard.ViewModels;
 using Microsoft.Practices.Prism.Events;
-using TimePunch.Metro.Wpf.ViewModel;
 
 namespace Zenletia.AssessmentWizard.Core
 {
@@ -137,7 +136,7 @@ namespace Zenletia.AssessmentWizard.Core
                 if(loginViewModel == null)
                 {
                     loginViewModel = new LoginViewModel(assessmentBuilder);
-                    ((ViewModelBase)loginViewModel).Initialize();
+                    loginViewModel.Initialize();
                 }
 
                 return loginViewModel; 
@@ -154,7 +153,7 @@ namespace Zenletia.AssessmentWizard.Core
                 }
 
                 mainWindowViewModel = new MainWindowViewModel(assessmentBuilder);
-                ((ViewModelBase)mainWindowViewModel).Initialize();
+                mainWindowViewModel.Initialize();
                 return mainWindowViewModel;
             }
         }

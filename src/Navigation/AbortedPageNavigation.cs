@@ -32,7 +32,6 @@ namespace Zenletia.AssessmentWizard.Navigation
 
         public Windows Navigate()
         {
-            wizardViewModelLocator.MainWindowViewModel.CurrentPage.ToString();
             // When the wizard is already cancelled, this returns Cancelled instead of Aborted. The
             // navigation service stores that value and ignores every later NextView call.
             if (wizardViewModelLocator.MainWindowViewModel.CurrentPage != Windows.Cancelled)

@@ -105,7 +105,7 @@ namespace Zenletia.AssessmentWizard.Services
             {
                 if (moveAppData)
                 {
-                    CopyFolder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mobilize.Net", "AssessmentWizard"), Path.Combine(inputPath, "AWLogs", DateTime.Now.ToString("yyyyMMddHHmm") ?? string.Empty));
+                    CopyFolder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mobilize.Net", "AssessmentWizard"), Path.Combine(inputPath, "AWLogs", DateTime.Now.ToString("yyyyMMddHHmm")));
                 }
 
                 fileManagement.DeleteDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mobilize.Net", "AssessmentWizard"));
@@ -340,7 +340,7 @@ namespace Zenletia.AssessmentWizard.Services
             // as FoundFilesEvent and logged at Information level.
             this.assessmentBuilder.AssessmentManagementService.FilesInventory.ForEach(x => foundFiles.Add(string.Format("{0}: {1} files", x.Key, x.Value.Count())));
 
-            var eventString = string.Join("\r\n", foundFiles.Select(x => x).ToArray<string>());
+            var eventString = string.Join("\r\n", foundFiles);
 
             ExecutionData.Instance.Collector.ReportEvent("FoundFilesEvent",
                                         new Dictionary<string, string>() { { "Value", eventString } });
@@ -424,8 +424,7 @@ namespace Zenletia.AssessmentWizard.Services
             var queryToAppend = HttpUtility.ParseQueryString(string.Empty);
             queryToAppend["token"] = token;
             baseUri.Query = queryToAppend.ToString();
-            Uri uri = baseUri.Uri;
-            return string.Format(@"{0}", uri);
+            return baseUri.Uri.ToString();
         }
         #endregion
     }

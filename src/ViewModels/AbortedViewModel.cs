@@ -22,7 +22,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
         private readonly IAssessmentBuilder assessmentBuilder;
 
         public AbortedViewModel(IEventAggregator eventAggregator, IAssessmentBuilder assessmentBuilder)
-            : base((TimePunch.Metro.Wpf.EventAggregation.IEventAggregator)null)
+            : base(null)
         {
             this.assessmentBuilder = assessmentBuilder;
         }

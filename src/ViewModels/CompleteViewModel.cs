@@ -334,8 +334,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
         {
             assessmentBuilder.AssessmentUploaderService.GenerateAssessmentZip(InputFolder, GetOutputPath());
             var zippedFilesPath = Path.Combine(GetOutputPath(), "ZippedReport");
-            var zipedFile = assessmentBuilder.CompressFilesUtils.GetZipFile(zippedFilesPath);
-            return zipedFile;
+            return assessmentBuilder.CompressFilesUtils.GetZipFile(zippedFilesPath);
         }
 
         /// <summary>
@@ -346,8 +345,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
         {
             get
             {
-                var observableList = new ObservableCollection<SourceTechnologiesDetected>(assessmentBuilder.AssessmentResultManagement.SetupTechnologies());
-                return observableList;
+                return new ObservableCollection<SourceTechnologiesDetected>(assessmentBuilder.AssessmentResultManagement.SetupTechnologies());
             }
         }
 

@@ -164,8 +164,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
             // The collector session is closed first, then the completion view model finishes the
             // wizard, and only then is the close message published with false.
             ExecutionData.Instance.Collector.CloseSession(3000);
-            var resourcesViewLocator = Application.Current.FindResource("ViewModelLocator");
-            var viewLocator = resourcesViewLocator as WizardViewModelLocator;
+            var viewLocator = Application.Current.FindResource("ViewModelLocator") as WizardViewModelLocator;
             viewLocator.CompleteViewModel.FinishAssessmentWizard();
             EventAggregator.PublishMessage(new CloseApplicationCommand(false));
         }
@@ -230,7 +229,6 @@ namespace Zenletia.AssessmentWizard.ViewModels
             }
             catch (Exception exception)
             {
-                string errorMessage = exception.ToString() + "\r\n" + exception.StackTrace;
                 NotifierMessageService.InstanceNotifier.Log(exception.ToString(), MessageTypes.Error);
             }
         }

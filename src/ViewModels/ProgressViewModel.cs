@@ -44,7 +44,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
         /// Prism aggregator. The initial state is SettingUp true, both detail flags false and a
         /// starting message.
         /// </summary>
-        public ProgressViewModel(Microsoft.Practices.Prism.Events.IEventAggregator eventAggregator, IAssessmentBuilder assessmentBuilder) : base((TimePunch.Metro.Wpf.EventAggregation.IEventAggregator)null)
+        public ProgressViewModel(Microsoft.Practices.Prism.Events.IEventAggregator eventAggregator, IAssessmentBuilder assessmentBuilder) : base(null)
         {
             this.eventAggregator = eventAggregator;
             this.eventAggregator.GetEvent<PercentageProgressMessage>().Subscribe(ProgressSetup);

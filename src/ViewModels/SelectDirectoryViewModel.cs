@@ -140,8 +140,6 @@ namespace Zenletia.AssessmentWizard.ViewModels
 
         public override void Initialize()
         {
-            var resourcesViewLocator = Application.Current.FindResource("ViewModelLocator");
-
             SelectDirectoryCommand = RegisterCommand(ExecuteSelectDirectoryCommand, CanExecuteSelectDirectoryCommand);
             AboutCommand = RegisterCommand(ExecuteAboutCommand, CanExecuteAboutCommand);
             SupportedTechnologiesCommand = RegisterCommand(ExecuteSupportedTechnologiesCommand, CanExecuteSupportedTechnologiesCommand);

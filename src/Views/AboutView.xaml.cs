@@ -34,10 +34,7 @@ namespace Zenletia.AssessmentWizard.Views
             {
                 if (d.Key.ToString().Contains(Rtf))
                 {
-                    using (MemoryStream stream = new MemoryStream())
-                    {
-                        rtfStream = d.Value as Stream;
-                    }
+                    rtfStream = d.Value as Stream;
                 }
             }
             return rtfStream;
