@@ -136,15 +136,14 @@ namespace Zenletia.AssessmentWizard.ViewModels
         }
 
         /// <summary>
-        /// NextCommand is enabled only on the Completed page or when CurrentPage holds the enum's
-        /// zero value, and then only while neither InProcess nor Canceled is set; every other page
-        /// leaves it disabled.
+        /// NextCommand is enabled only on the Completed or Login page, and then only while neither
+        /// InProcess nor Canceled is set; every other page leaves it disabled.
         /// </summary>
         public bool CanExecuteNextCommand()
         {
             bool result = false;
 
-            if (CurrentPage == Windows.Completed || CurrentPage == 0)
+            if (CurrentPage == Windows.Completed || CurrentPage == Windows.Login)
             {
                 if (CurrentPage == Windows.InProgress)
                 {
