@@ -76,7 +76,7 @@ namespace Zenletia.AssessmentWizard.ViewModels
       
         private DependenciesConfirmationView dependenciesConfirmationView;
         private ConfirmationAnalysisView confirmationAnalysisView;
-        private DependenciesCheckView DependenciesCheckView;
+        private DependenciesCheckView dependenciesCheckView;
         /// <summary>
         /// Set to true by the analysis-confirmation command and to false by the close command;
         /// ExecuteContinueAnalysisCommand reads it after the confirmation dialog closes.
